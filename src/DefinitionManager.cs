@@ -51,16 +51,15 @@ namespace Torvoza.Eip
             // empty caption list is cached as well and not queried again.
             if (_DtGoodsDefinition == null)
             {
-                DataSet DS = null;
                 DataTable _Table = Fgs.Generic.GetTableData(
                     "ReportOutputItemCustomize", "OldCaption, Caption", 
                     " AND (ModuleType = 'goods') AND (Caption <> '') AND (OldCaption <> '')"
                     ).Tables[0];
-                DS = new DataSet();
+                DataSet DS = new DataSet();
                 // The copy is owned by a new data set, so the cached table does not belong to the
                 // data set the query returned.
                 DS.Tables.Add(_Table.Copy());
-                if (DS != null) _DtGoodsDefinition = DS.Tables[0];
+                _DtGoodsDefinition = DS.Tables[0];
             }
 
             // Callers share this one cached instance, and any change they make to it is seen by
@@ -75,14 +74,13 @@ namespace Torvoza.Eip
         {
             if (_DtCustomerDefinition == null)
             {
-                DataSet DS = null;
                 DataTable _Table = Fgs.Generic.GetTableData(
                     "ReportOutputItemCustomize", "OldCaption, Caption",
                     " AND (ModuleType = 'customer') AND (Caption <> '') AND (OldCaption <> '')"
                     ).Tables[0];
-                DS = new DataSet();
+                DataSet DS = new DataSet();
                 DS.Tables.Add(_Table.Copy());
-                if (DS != null) _DtCustomerDefinition = DS.Tables[0];
+                _DtCustomerDefinition = DS.Tables[0];
             }
 
             return _DtCustomerDefinition;
@@ -95,14 +93,13 @@ namespace Torvoza.Eip
         {
             if (_DtSupplyDefinition == null)
             {
-                DataSet DS = null;
                 DataTable _Table = Fgs.Generic.GetTableData(
                     "ReportOutputItemCustomize", "OldCaption, Caption",
                     " AND (ModuleType = 'supply') AND (Caption <> '') AND (OldCaption <> '')"
                     ).Tables[0];
-                DS = new DataSet();
+                DataSet DS = new DataSet();
                 DS.Tables.Add(_Table.Copy());
-                if (DS != null) _DtSupplyDefinition = DS.Tables[0];
+                _DtSupplyDefinition = DS.Tables[0];
             }
 
             return _DtSupplyDefinition;
@@ -115,14 +112,13 @@ namespace Torvoza.Eip
         {
             if (_DtBusinessManDefinition == null)
             {
-                DataSet DS = null;
                 DataTable _Table = Fgs.Generic.GetTableData(
                     "ReportOutputItemCustomize", "OldCaption, Caption",
                     " AND (ModuleType = 'businessman') AND (Caption <> '') AND (OldCaption <> '')"
                     ).Tables[0];
-                DS = new DataSet();
+                DataSet DS = new DataSet();
                 DS.Tables.Add(_Table.Copy());
-                if (DS != null) _DtBusinessManDefinition = DS.Tables[0];
+                _DtBusinessManDefinition = DS.Tables[0];
             }
 
             return _DtBusinessManDefinition;
@@ -135,16 +131,15 @@ namespace Torvoza.Eip
         {
             if (_DtWarehouseCustom == null)
             {
-                DataSet DS = null;
                 // The module type filter here is capitalised, unlike the lowercase goods,
                 // customer, supply and businessman filters.
                 DataTable _Table = Fgs.Generic.GetTableData(
                     "ReportOutputItemCustomize", "OldCaption, Caption",
                     " AND (ModuleType = 'Warehouse') AND (Caption <> '') AND (OldCaption <> '')"
                     ).Tables[0];
-                DS = new DataSet();
+                DataSet DS = new DataSet();
                 DS.Tables.Add(_Table.Copy());
-                if (DS != null) _DtWarehouseCustom = DS.Tables[0];
+                _DtWarehouseCustom = DS.Tables[0];
             }
 
             return _DtWarehouseCustom;
@@ -157,14 +152,13 @@ namespace Torvoza.Eip
         {
             if (_DtCustomerVIPDefinition == null)
             {
-                DataSet DS = null;
                 DataTable _Table = Fgs.Generic.GetTableData(
                     "ReportOutputItemCustomize", "OldCaption, Caption",
                     " AND (ModuleType = 'CustomerVIP') AND (Caption <> '') AND (OldCaption <> '')"
                     ).Tables[0];
-                DS = new DataSet();
+                DataSet DS = new DataSet();
                 DS.Tables.Add(_Table.Copy());
-                if (DS != null) _DtCustomerVIPDefinition = DS.Tables[0];
+                _DtCustomerVIPDefinition = DS.Tables[0];
             }
 
             return _DtCustomerVIPDefinition;
